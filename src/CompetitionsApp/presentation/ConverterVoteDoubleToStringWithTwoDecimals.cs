@@ -1,0 +1,37 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Data;
+
+namespace ZenmeVel.presentation
+{
+    [ValueConversion(typeof(double), typeof(String))]
+    class ConverterVoteDoubleToStringWithTwoDecimals : IValueConverter
+    {
+        #region IValueConverter Members
+        
+        public object Convert(object value, System.Type targetType,
+                                         object parameter, System.Globalization.CultureInfo culture)
+        {
+            //  El valor entrante debe ser double.
+            double number = (double)value;
+            string myVal = String.Format("{0:N2}", number);
+
+            if (number < 0)
+            {
+                myVal = "N/V";
+            }
+
+            return myVal;
+            
+        }
+
+        public object ConvertBack(object value, System.Type targetType,
+        object parameter, System.Globalization.CultureInfo culture)
+        {
+            return -1;
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZenmeVel.graphStructures
+{
+    public class PointInGraphBar : PointInGraph
+    {
+
+    }
+}

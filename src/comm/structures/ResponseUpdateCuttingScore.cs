@@ -1,0 +1,14 @@
+using System.Runtime.Serialization;
+
+namespace ZenmeVel.comm.structures
+{
+    [DataContract]
+    public class ResponseUpdateCuttingScore : ServerResponseBase
+    {
+        [DataMember(Name = "session")]
+        public string session;
+
+        [DataMember(Name = "idUser")]
+        public int idUser = -1;
+    }
+}

@@ -1,0 +1,4 @@
+namespace ZenmeVel.db
+{
+    public delegate void WorkIntegrityTestedHandler(Sections sender, IntegrityTestProcessInformation itpi);
+}
