@@ -237,6 +237,7 @@ namespace ZenmeVel.control
         {
             DBImporter DBI = new DBImporter();
             DBI.transferAvailableToImportedContest(idConcurso, false);
+            ContestId = idConcurso;
 
             getContestSections(idConcurso);
 

@@ -282,7 +282,7 @@ namespace ZenmeVel.db
 
                 if (returnValue!=null)
                 {
-                    if (returnValue.status != ResponseSendVotes.statusType.OK)
+                    if (returnValue.status != ResponseStatus.STATUS_OK)
                     {
                         CLog.info_log("Votes.synchronize - Status : " + returnValue.status.ToString());
 
