@@ -713,8 +713,17 @@ namespace ZenmeVel.control
         {
             closeWindows();
 
-            this.voteWindow = new VoteWindow(this, _sectionId);
-            this.voteWindow.Show();
+            if (isContestToVoteByCollections() || systemConfiguration.force_to_be_collection_contest)
+            {
+                Sections section = new Sections();
+                section.getSection(_sectionId);
+                new CollectionVotingArea(this, section).Show();
+            }
+            else
+            {
+                this.voteWindow = new VoteWindow(this, _sectionId);
+                this.voteWindow.Show();
+            }
         }
 
         internal void closeVotingWindow()
