@@ -1,6 +1,7 @@
 using System;
 using System.Data.SQLite;
 using System.IO;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using Xunit;
 using ZenmeVel.control;
@@ -26,11 +27,13 @@ namespace ZenmeVel.Tests
         }
 
         /// <summary>
-        /// El ControlCenter real, sin la ventana principal que su constructor recibe.
+        /// El ControlCenter real, sin la ventana principal que su constructor recibe: se inicializa
+        /// como lo harían su constructor y sus campos (la sesión empieza vacía).
         /// </summary>
         protected static ControlCenter NewControlCenter()
         {
             ControlCenter cc = (ControlCenter)RuntimeHelpers.GetUninitializedObject(typeof(ControlCenter));
+            typeof(ControlCenter).GetField("session", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(cc, "");
             cc.systemConfiguration = new ControlConfiguration();
             return cc;
         }
@@ -85,7 +88,7 @@ namespace ZenmeVel.Tests
             }
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             try { Directory.Delete(folder, true); } catch (IOException) { }
         }
