@@ -67,6 +67,16 @@ namespace ZenmeVel.Tests
             Assert.False(work.isVoted(2));
         }
 
+        // Las ventanas de voto leen el esquema de voto antes del primer voto: esa lectura no deja la base bloqueada
+        [Fact]
+        public void VoteIsStoredAfterReadingTheVotingScheme()
+        {
+            Assert.Equal("1-10", section.get_voting_scheme(10));
+
+            GetWork(100).insertOrUpdateVote(1, 9);
+            Assert.Equal(9, GetWork(100).getVote(1));
+        }
+
         [Fact]
         public void PrizesAreAssignedAndRemoved()
         {

@@ -257,6 +257,8 @@ namespace ZenmeVel.db
                 }
                 finally
                 {
+                    if (reader != null)  // cerramos el reader previamente abierto
+                        reader.Close();
                     if (cn != null) // cerramos la conexion previamente abierta
                         cn.Close();
                 }
