@@ -169,7 +169,7 @@ namespace ZenmeVel.comm
 			ArrayList par = new ArrayList();
 
 			for (int i = 0; i < parameters.Count; i++) {
-				string aux = parameters.Keys.ElementAt(i) + "=" + parameters.Values.ElementAt(i);
+				string aux = parameters.Keys.ElementAt(i) + "=" + WebUtility.UrlEncode(parameters.Values.ElementAt(i));
 				par.Add(aux);
 			}
 
@@ -178,7 +178,7 @@ namespace ZenmeVel.comm
 					string paramName = matrixParameters.Keys.ElementAt(j);
 					List<string> values = matrixParameters.Values.ElementAt(j);
 					for (int k = 0; k < values.Count; k++) {
-						string aux1 = paramName + "=" + values[k];
+						string aux1 = paramName + "=" + WebUtility.UrlEncode(values[k]);
 						par.Add(aux1);
 					}
 				}

@@ -29,7 +29,7 @@ namespace ZenmeVel.comm
 				parameters.Add("sectionId", vts.SectionId.ToString());
 				parameters.Add("workId", vts.WorkId.ToString());
 				parameters.Add("memberId", vts.JuryMemberId.ToString());
-				parameters.Add("vote", vts.Vote.ToString());
+				parameters.Add("vote", vts.Vote.ToString(System.Globalization.CultureInfo.InvariantCulture));
                 // Attach Select field to the server vote
                 Works work = new Works();
                 work.get(vts.WorkId);

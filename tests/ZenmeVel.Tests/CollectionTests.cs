@@ -20,6 +20,7 @@ namespace ZenmeVel.Tests
         public void CollectionVoteScoresAllItsWorksAndSortersOrderThem()
         {
             JuryMember jm = AddJuryMember(CONTEST, 1);
+            Assert.Equal(0, new Collection().ScoreAverage);
             var collections = section.getCollections(10);
             Assert.Equal(new long[] { 500, 501 }, collections.Select(c => c.IdAutor));
 

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -65,6 +66,13 @@ namespace ZenmeVel.Tests
             Assert.Throws<ExceptionLoginIncorrect>(() => cc.login("jury", "wrong"));
             Assert.Equal("", cc.Session);
             Assert.NotEqual("", cc.login("jury", "secret"));
+
+            // El mismo ControlCenter vuelve a pedir la contraseña al sincronizar: una errónea no deja la sesión anterior
+            Assert.Throws<ExceptionLoginIncorrect>(() => cc.login("jury", "wrong"));
+            Assert.Equal("", cc.Session);
+
+            server.State["users"][0]["password"] = "a&b=c+d%e";
+            Assert.NotEqual("", cc.login("jury", "a&b=c+d%e"));
         }
 
         // Jobs 4 and 5
@@ -105,6 +113,7 @@ namespace ZenmeVel.Tests
             Assert.Equal(7, works[0].Score);
             Assert.Equal(21, works[0].getScore_SumOfVotes());
             Assert.Equal(-1, works[2].Score);
+            Assert.Equal(0, works[2].getScore_SumOfVotes());
             Assert.Equal(7.5, nature.CutValue);
             Assert.Equal(4, new Contest().countImagesToDownload(7));
         }
@@ -132,6 +141,13 @@ namespace ZenmeVel.Tests
 
             Assert.Equal(1, new Synchronizer().countSynchronizationBlocks(10));
             Assert.Equal(0, new Synchronizer().countSynchronizationBlocks(12));
+
+            // Un voto con decimales se envía con punto aunque el equipo use la coma decimal
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+            new Votes { ContestId = 7, SectionId = 10, WorkId = 101, JuryMemberId = 1, Vote = 7.5 }.synchronize(cc.Session, "127.0.0.1", 80);
+            CultureInfo.CurrentCulture = culture;
+            Assert.Equal(7.5, Assert.Single(votesInServer.getVotesInSections(cc.Session, 10).votes).vote);
         }
 
         // Job 15

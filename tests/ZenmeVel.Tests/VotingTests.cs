@@ -34,6 +34,7 @@ namespace ZenmeVel.Tests
             var groups = section.listGroupsOfScores();
             Assert.Equal(new double[] { 9, 7 }, groups.Select(g => g.Score));
             Assert.Equal(new long[] { 1, 3 }, groups.Select(g => g.HowManyWorks));
+            Assert.Equal(new[] { 0, 0, 0, 0, 0, 1, 2, 1, 2, 0 }, section.calculateVoteDistribution(10, 1, 10));
 
             section.CutValue = groups[0].Score;
             section.updateCutValue();

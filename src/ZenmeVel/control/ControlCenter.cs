@@ -112,6 +112,10 @@ namespace ZenmeVel.control
             {
                 this.session = rle.session;
             } 
+            else
+            {
+                this.session = "";
+            }
             
             switch (sl.networkStatus)
             {

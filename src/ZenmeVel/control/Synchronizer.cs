@@ -163,12 +163,17 @@ namespace ZenmeVel.control
             List<Works> worksWithPrizes=null;
 
             ZenmeVel.comm.structures.ResponseAssignPrizeToWork rapw;
+            ResponseStatus cleanStatus;
 
             sapw.serverName = argsClass.controlCenter.getServicePoint();
             sapw.serverPort = argsClass.controlCenter.getServicePointPort();
 
             // La primera operacion es borrar las asignaciones de premios que hay para la sección en el servidor.
-            cleanPrizesInSectionInServer(argsClass.controlCenter, argsClass.session, argsClass.sectionId);
+            cleanStatus = cleanPrizesInSectionInServer(argsClass.controlCenter, argsClass.session, argsClass.sectionId);
+            if (cleanStatus != ResponseStatus.STATUS_OK)
+            {
+                throw new ExceptionErrorSynchronizingPrizes(cleanStatus);
+            }
             worker.ReportProgress(1);
 
             worksWithPrizes = Works.getWorksWithPrizesInSection(argsClass.sectionId);

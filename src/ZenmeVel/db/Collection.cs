@@ -18,7 +18,7 @@ namespace ZenmeVel.db {
             }
         }
 
-        private List<Works> obras;
+        private List<Works> obras = new List<Works>();
         public List<Works> Obras {
             get { return obras; }
         }

@@ -199,16 +199,16 @@ namespace ZenmeVel.graph
 
         private void applyAutomaticScale()
         {
-            TopScale = 0;
             if (AutoScale)
             {
+                TopScale = 0;
                 foreach (PointInGraph bar in Serie)
                 {
                     TopScale = (TopScale > bar.Y) ? TopScale : bar.Y;
 
                 }
             }
-            if (TopScale == 0)
+            if (TopScale <= 0)
             {
                 TopScale = 1;
             }

@@ -15,7 +15,7 @@ namespace ZenmeVel.graphStructures
                 foreach (double v in vals)
                 {
                     var val = (int)v;
-                    PointInGraph point = new PointInGraph("", val, 0.0, _color);
+                    PointInGraph point = new PointInGraph("", val, v, _color);
                     Add(point);
                 }
             }

@@ -166,6 +166,7 @@ namespace ZenmeVel.windows
             synchronizerThread.ProgressChanged += new ProgressChangedEventHandler(synchronizer_ProgressChanged);
             synchronizerThread.RunWorkerCompleted += synchronizer_RunWorkerCompleted;
             synchronizerThread.WorkerReportsProgress = true;
+            synchronizerThread.WorkerSupportsCancellation = true;
 
             numBlocks = sync.countSynchronizationBlocks(this.SectionToSync.SectionId);
 

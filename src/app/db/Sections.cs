@@ -646,11 +646,11 @@ namespace ZenmeVel.db
                     while (reader.Read())
                     {
                         // recuperamos un registro de la tabla de resultados
-                        score = (Int32)(Int64)reader["vote"];
+                        score = (Int32)(Double)reader["vote"];
                         howManyWorks = (Int32)(Int64)reader["howmany"];
 
                         // actualizamos con los datos de esa puntuacion la lista
-                        result[score] = howManyWorks;
+                        result[score - voto_minimo_emitible] = howManyWorks;
                     }
                 }
                 catch (Exception ex)

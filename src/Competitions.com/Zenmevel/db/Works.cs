@@ -446,24 +446,28 @@ namespace ZenmeVel.db
             {
                 Directory.CreateDirectory(extensionName.Substring(0, extensionName.LastIndexOf('\\')));
                 int newWidth, newHeight;
-                System.Drawing.Image imgPhotoOriginal = System.Drawing.Image.FromFile(getImageFileName(contestId, sectionId, workId));
-                if (imgPhotoOriginal.Width >= imgPhotoOriginal.Height)
+                using (System.Drawing.Image imgPhotoOriginal = System.Drawing.Image.FromFile(getImageFileName(contestId, sectionId, workId)))
                 {
-                    newWidth = witdh_thumbnail;
-                    newHeight = (int)((((float)imgPhotoOriginal.Height) / ((float)imgPhotoOriginal.Width)) * newWidth);
+                    if (imgPhotoOriginal.Width >= imgPhotoOriginal.Height)
+                    {
+                        newWidth = witdh_thumbnail;
+                        newHeight = (int)((((float)imgPhotoOriginal.Height) / ((float)imgPhotoOriginal.Width)) * newWidth);
+                    }
+                    else
+                    {
+                        newHeight = height_thumbnail;
+                        newWidth = (int)((((float)imgPhotoOriginal.Width) / ((float)imgPhotoOriginal.Height)) * newHeight);
+                    }
+                    using (Bitmap imgOutput = new Bitmap(newWidth, newHeight))
+                    using (System.Drawing.Graphics graphic = System.Drawing.Graphics.FromImage(imgOutput))
+                    {
+                        graphic.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
+                        graphic.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                        graphic.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
+                        graphic.DrawImage(imgPhotoOriginal, new Rectangle(0, 0, newWidth, newHeight));
+                        imgOutput.Save(extensionName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                    }
                 }
-                else
-                {
-                    newHeight = height_thumbnail;
-                    newWidth = (int)((((float)imgPhotoOriginal.Width) / ((float)imgPhotoOriginal.Height)) * newHeight);
-                }
-                Bitmap imgOutput = new Bitmap(newWidth, newHeight);
-                System.Drawing.Graphics graphic = System.Drawing.Graphics.FromImage(imgOutput);
-                graphic.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-                graphic.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
-                graphic.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
-                graphic.DrawImage(imgPhotoOriginal, new Rectangle(0, 0, newWidth, newHeight));
-                imgOutput.Save(extensionName, System.Drawing.Imaging.ImageFormat.Jpeg);
             }
             catch (Exception e)
             {
@@ -634,7 +638,7 @@ namespace ZenmeVel.db
                 connection = new SQLiteConnection(control.ControlCenter.dbConnectionString);
                 connection.Open();
                 SQLiteCommand command = new SQLiteCommand(q, connection);
-                return (double)command.ExecuteScalar();
+                return Convert.ToDouble(command.ExecuteScalar());
             }
             finally
             {
