@@ -20,7 +20,7 @@ namespace ZenmeVel.Tests
     /// </summary>
     public class ContestServerTests : TestDatabase
     {
-        private readonly ContestServer server = new ContestServer(AppContext.BaseDirectory);
+        private ContestServer server = new ContestServer(AppContext.BaseDirectory);
         private readonly ControlCenter cc;
 
         public ContestServerTests()
@@ -57,6 +57,20 @@ namespace ZenmeVel.Tests
                 cc.downloadVotesInSection(s.SectionId);
                 cc.getSectionCuttingScore(s.SectionId);
             }
+        }
+
+        /// <summary>
+        /// Synchronize.btnSyncPrizes_Click: the prizes are sent in a worker; waits for its end
+        /// </summary>
+        private RunWorkerCompletedEventArgs SynchronizePrizes(long sectionId)
+        {
+            RunWorkerCompletedEventArgs result = null;
+            ManualResetEventSlim finished = new ManualResetEventSlim();
+            Synchronizer sync = new Synchronizer();
+            sync.SynchronizationFinished += (s, e) => { result = e; finished.Set(); };
+            sync.synchronizePrizesInSection(cc, sectionId);
+            Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
+            return result;
         }
 
         // Job 3
@@ -157,18 +171,18 @@ namespace ZenmeVel.Tests
             ImportOpenContest();
             new Works { WorkId = 100 }.assignPrize(new Prize(1));
 
-            RunWorkerCompletedEventArgs result = null;
-            ManualResetEventSlim finished = new ManualResetEventSlim();
-            Synchronizer sync = new Synchronizer();
-            sync.SynchronizationFinished += (s, e) => { result = e; finished.Set(); };
-            sync.synchronizePrizesInSection(cc, 10);
-
-            Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
-            Assert.Null(result.Error);
+            Assert.Null(SynchronizePrizes(10).Error);
             JsonNode assigned = Assert.Single(server.State["assignedPrizes"].AsArray());
             Assert.Equal(100, (long)assigned["workId"]);
             Assert.Equal(1, (long)assigned["prizeId"]);
             Assert.Equal(7, (long)assigned["contestId"]);
+
+            // Un servidor reiniciado ya no conoce la sesión y rechaza el borrado de los premios: es un error
+            server.Stop();
+            server = new ContestServer(AppContext.BaseDirectory);
+            server.Start("http://127.0.0.1:80/");
+            new Works { WorkId = 100 }.assignPrize(null);
+            Assert.IsType<ExceptionErrorSynchronizingPrizes>(SynchronizePrizes(10).Error);
         }
 
         [Fact]
@@ -191,6 +205,9 @@ namespace ZenmeVel.Tests
             server.Stop();
 
             Assert.Throws<ExceptionUnableToConnect>(() => cc.downloadWorkInformation(100));
+
+            // Sin premios locales que enviar, el borrado de los del servidor es lo único que se hace: sin respuesta, es un error
+            Assert.IsType<ExceptionUnableToConnect>(SynchronizePrizes(10).Error);
             Assert.Throws<ExceptionInternetAccess>(() => cc.login("jury", "secret"));
 
             ServerLogin login = new ServerLogin { serverName = "127.0.0.1", serverPort = 80 };

@@ -102,6 +102,10 @@ namespace ZenmeVel.control
                 
 
                 ZenmeVel.comm.structures.ResponseCleanPrizesInSection rcpis = cpais.cleanPrizesInSection(session,sectionId);
+                if (rcpis == null)
+                {
+                    throw new ExceptionUnableToConnect();
+                }
                 if ((rcpis != null) && (rcpis.status != ResponseStatus.STATUS_OK))
                 {
                     CLog.info_log("Synchronizer.cleanPrizesInSectionInServer - Status : " + rcpis.status.ToString());
