@@ -7,7 +7,7 @@ using System.ComponentModel;
 namespace ZenmeVel
 {
     /// <summary>
-    /// Lógica de interacción para LoginWindow.xaml
+    /// Lógica de interacción para MainWindow.xaml
     /// </summary>
     public partial class MainWindow : System.Windows.Window, INotifyPropertyChanged
     {
