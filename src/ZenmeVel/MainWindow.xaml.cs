@@ -244,16 +244,16 @@ namespace ZenmeVel
 
         private void StartPrizesInformationDownload(Int64 idConcurso)
         {
-            BackgroundWorker juryDownloader;
+            BackgroundWorker prizesDownloader;
 
-            juryDownloader = new BackgroundWorker();
+            prizesDownloader = new BackgroundWorker();
             tbReadInfo.Text = "Downloading prizes information.";
             tbReadInfo.Visibility = System.Windows.Visibility.Visible;
-            juryDownloader.WorkerReportsProgress = false;
+            prizesDownloader.WorkerReportsProgress = false;
 
-            juryDownloader.RunWorkerCompleted += prizesDownloader_RunWorkerCompleted;
-            juryDownloader.DoWork += prizesDownloader_DoWork;
-            juryDownloader.RunWorkerAsync(idConcurso);
+            prizesDownloader.RunWorkerCompleted += prizesDownloader_RunWorkerCompleted;
+            prizesDownloader.DoWork += prizesDownloader_DoWork;
+            prizesDownloader.RunWorkerAsync(idConcurso);
         }
 
         void prizesDownloader_DoWork(object sender, DoWorkEventArgs e)

@@ -132,12 +132,11 @@ namespace ZenmeVel.comm
 
                     var content = new StringContent(create_parameter_string(parameters, matrixParameters), Encoding.UTF8, "application/x-www-form-urlencoded");
 					HttpResponseMessage response = client.PostAsync(ub.Uri, content).Result;
-					string s1 = response.Content.ReadAsStringAsync().Result;
+					string responseText = response.Content.ReadAsStringAsync().Result;
 
 					DataContractJsonSerializer ser = new DataContractJsonSerializer(tipoRespuesta);
 
-					System.IO.Stream s2 = get_stream_from_string(s1);
-					res = ser.ReadObject(s2);
+					res = ser.ReadObject(get_stream_from_string(responseText));
 
 					networkStatus = NetworkStatus.OK;
                 }

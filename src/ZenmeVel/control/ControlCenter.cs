@@ -333,11 +333,11 @@ namespace ZenmeVel.control
         /// <returns></returns>
         private string adjust_url(string url)
         {
-            Uri urlEnRaldaVex = new Uri(url);
-            string newScheme = urlEnRaldaVex.Scheme;
-            string newHost = urlEnRaldaVex.Host;
-            int newPort = urlEnRaldaVex.Port;
-            string newPath = urlEnRaldaVex.PathAndQuery;
+            Uri originalUri = new Uri(url);
+            string newScheme = originalUri.Scheme;
+            string newHost = originalUri.Host;
+            int newPort = originalUri.Port;
+            string newPath = originalUri.PathAndQuery;
 
             if (systemConfiguration.ServicePointPort == 80)
             {

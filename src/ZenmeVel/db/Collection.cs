@@ -110,11 +110,11 @@ namespace ZenmeVel.db {
             }
             if (this.coherence_last_calculated_value == -1) {
                 try {
-                    string log;
+                    string sql;
                     conn = new SQLiteConnection(ControlCenter.dbConnectionString);
                     conn.Open();
-                    log = string.Format("Select avg(score) as score from Works w, WorksInSections ws where ws.sectionId = {0}  and w.idAutor = {1} and ws.workId = w.workId", this.coherence_section_id, this.IdAutor);
-                    SQLiteCommand cmd = new SQLiteCommand(log, conn);
+                    sql = string.Format("Select avg(score) as score from Works w, WorksInSections ws where ws.sectionId = {0}  and w.idAutor = {1} and ws.workId = w.workId", this.coherence_section_id, this.IdAutor);
+                    SQLiteCommand cmd = new SQLiteCommand(sql, conn);
                     reader = cmd.ExecuteReader();
                     this.coherence_last_calculated_value = 0.0;
                     if (reader.Read()) {

@@ -116,11 +116,11 @@ namespace ZenmeVel.db
                 connection = new SQLiteConnection(control.ControlCenter.dbConnectionString);
                 connection.Open();
 
-                String qery =
+                String selectionQuery =
                     "select count(*) from Votes where juryMemberId = " + MemberId.ToString()
                                             + " and sectionId = " + _sectionId.ToString()
                                             + " and vote = " + score.ToString();
-                SQLiteCommand command = new SQLiteCommand(qery, connection);
+                SQLiteCommand command = new SQLiteCommand(selectionQuery, connection);
 
                 Object o = command.ExecuteScalar();
                 if (o != null)

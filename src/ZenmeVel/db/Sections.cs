@@ -1165,8 +1165,8 @@ namespace ZenmeVel.db
                             resultado = (Int64)reader ["coherence_related_section_id"];
                             coherence_lookup_table.Add (SectionId, resultado);
                         }
-                    } catch (Exception ex3) {
-                        CLog.error_log ("Sections.get_coherence_related_section - Error: " + ex3.Message);
+                    } catch (Exception ex) {
+                        CLog.error_log ("Sections.get_coherence_related_section - Error: " + ex.Message);
                     } finally {
                         if (reader != null)
                             reader.Close (); // close the reader if it was previousely open

@@ -307,9 +307,9 @@ namespace ZenmeVel.db
             return returnValue;
         }
 
-        public void markAsSynchronized(Boolean syncrhonized)
+        public void markAsSynchronized(Boolean synchronized)
         {
-            String myQuery = "update Votes set isSynchronized=" + (syncrhonized==true?1:0).ToString() + " where WorkId= " + WorkId.ToString() + " and juryMemberId=" + JuryMemberId.ToString();
+            String myQuery = "update Votes set isSynchronized=" + (synchronized==true?1:0).ToString() + " where WorkId= " + WorkId.ToString() + " and juryMemberId=" + JuryMemberId.ToString();
 
             query(myQuery);
         }

@@ -435,22 +435,22 @@ namespace ZenmeVel.db
 
         }
 
-        private void create_thumbnail_detailed(int witdh_thumbnail, int height_thumbnail, String thumbnail_extension)
+        private void create_thumbnail_detailed(int width_thumbnail, int height_thumbnail, String thumbnail_extension)
         {
             String fileName = getImageFileName(contestId, sectionId, workId);
-            String extensionName = getThumbnailFileName(contestId, sectionId, workId, thumbnail_extension);
+            String thumbnailFileName = getThumbnailFileName(contestId, sectionId, workId, thumbnail_extension);
             control.CLog.info_log("Creating thumbnail: "
-                        + fileName + " -> " + extensionName);
+                        + fileName + " -> " + thumbnailFileName);
 
             try
             {
-                Directory.CreateDirectory(extensionName.Substring(0, extensionName.LastIndexOf('\\')));
+                Directory.CreateDirectory(thumbnailFileName.Substring(0, thumbnailFileName.LastIndexOf('\\')));
                 int newWidth, newHeight;
                 using (System.Drawing.Image imgPhotoOriginal = System.Drawing.Image.FromFile(getImageFileName(contestId, sectionId, workId)))
                 {
                     if (imgPhotoOriginal.Width >= imgPhotoOriginal.Height)
                     {
-                        newWidth = witdh_thumbnail;
+                        newWidth = width_thumbnail;
                         newHeight = (int)((((float)imgPhotoOriginal.Height) / ((float)imgPhotoOriginal.Width)) * newWidth);
                     }
                     else
@@ -465,7 +465,7 @@ namespace ZenmeVel.db
                         graphic.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
                         graphic.PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode.HighQuality;
                         graphic.DrawImage(imgPhotoOriginal, new Rectangle(0, 0, newWidth, newHeight));
-                        imgOutput.Save(extensionName, System.Drawing.Imaging.ImageFormat.Jpeg);
+                        imgOutput.Save(thumbnailFileName, System.Drawing.Imaging.ImageFormat.Jpeg);
                     }
                 }
             }
@@ -541,13 +541,13 @@ namespace ZenmeVel.db
                 "select count(*) from Votes where WorkId= " + WorkId.ToString();
 
             SQLiteConnection connection = null;
-            int citVotes;
+            int votesSubmitted;
             try
             {
                 connection = new SQLiteConnection(control.ControlCenter.dbConnectionString);
                 connection.Open();
                 SQLiteCommand command = new SQLiteCommand(qCountVotesSubmitted, connection);
-                citVotes = (int)(long)command.ExecuteScalar();
+                votesSubmitted = (int)(long)command.ExecuteScalar();
             }
             finally
             {
@@ -556,15 +556,15 @@ namespace ZenmeVel.db
                     connection.Close();
                 }
             }
-            return citVotes;
+            return votesSubmitted;
         }
 
         public bool isVoted(int quantityOfJuryMembers)
         {
-            bool rerturnValue = false;
+            bool returnValue = false;
             if ((long)countVotesSubmitted() == quantityOfJuryMembers)
-                rerturnValue = true;
-            return rerturnValue;
+                returnValue = true;
+            return returnValue;
         }
 
         public String toStringVotes(int quantityOfJuryMembers, bool hideUncompleted, bool votes_are_secret = false)
@@ -573,15 +573,15 @@ namespace ZenmeVel.db
                 "select count(*) from Votes where WorkId= " + WorkId.ToString();
 
             SQLiteConnection connection = null;
-            long cit;
+            long votesSubmitted;
             String returnValue = "";
             try
             {
                 connection = new SQLiteConnection(control.ControlCenter.dbConnectionString);
                 connection.Open();
                 SQLiteCommand command = new SQLiteCommand(qCountVotesSubmitted, connection);
-                cit = (long)command.ExecuteScalar();
-                if (cit > 0)
+                votesSubmitted = (long)command.ExecuteScalar();
+                if (votesSubmitted > 0)
                 {
                     String qReturnVotes = "select vote from Votes where WorkId= " + WorkId.ToString() + " order by juryMemberId";
                     SQLiteDataReader datareader = new SQLiteCommand(qReturnVotes, connection).ExecuteReader();
@@ -594,7 +594,7 @@ namespace ZenmeVel.db
                         returnValue += votes_are_secret ? control.Constants.CHAR_TO_HIDE_VOTES : ((double)datareader["vote"]).ToString(CultureInfo.InvariantCulture);
                     }
 
-                    if (hideUncompleted && cit != quantityOfJuryMembers)
+                    if (hideUncompleted && votesSubmitted != quantityOfJuryMembers)
                     {
                         returnValue = control.Constants.MESSAGE_VOTES_NOT_SET_OR_NOT_VALID;
                     }
@@ -697,7 +697,7 @@ namespace ZenmeVel.db
         {
             List<Works> lwr = new List<Works>();
             SQLiteConnection connection = null;
-            String qery =
+            String selectionQuery =
               "select w.workId " +
               " from Works w, WorksInSections ws " +
               " where w.prizeId >= 0 " +
@@ -709,7 +709,7 @@ namespace ZenmeVel.db
                 connection = new SQLiteConnection(control.ControlCenter.dbConnectionString);
                 connection.Open();
                 SQLiteDataReader datareader =
-                    new SQLiteCommand(qery, connection).ExecuteReader();
+                    new SQLiteCommand(selectionQuery, connection).ExecuteReader();
 
                 while (datareader.Read())
                 {
@@ -732,7 +732,7 @@ namespace ZenmeVel.db
         {
             List<Works> lwr = new List<Works>();
             SQLiteConnection connection = null;
-            String qery =
+            String selectionQuery =
               " select w.workId " +
               " from Works w, WorksInSections ws " +
               " where " + (haveToBeNonPrized ? " w.prizeId < 0 and " : "") +
@@ -745,7 +745,7 @@ namespace ZenmeVel.db
                 connection = new SQLiteConnection(control.ControlCenter.dbConnectionString);
                 connection.Open();
                 SQLiteDataReader datareader =
-                    new SQLiteCommand(qery, connection).ExecuteReader();
+                    new SQLiteCommand(selectionQuery, connection).ExecuteReader();
 
                 while (datareader.Read())
                 {

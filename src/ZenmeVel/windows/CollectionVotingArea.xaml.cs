@@ -447,15 +447,15 @@ namespace ZenmeVel.windows {
 		private void AddAverageScoreInformation (StackPanel juryPanel) {
 			Binding binding = new Binding("Score");
 			Label labelValZoom = new Label();
-			Label labelValSldhz = new Label();
-			Label labelValSsldh = new Label();
+			Label labelValSlideshow = new Label();
+			Label labelValSeconds = new Label();
 			ConverterDoubleToStringWithTwoDecimals conv = new ConverterDoubleToStringWithTwoDecimals();
-			Binding bindingSlZ = new Binding("anchoDeImagenes");
-			Binding bindingSlsh = new Binding("duracion_slideshow");
+			Binding bindingZoom = new Binding("anchoDeImagenes");
+			Binding bindingSlideshow = new Binding("duracion_slideshow");
 			
-			Button btnSldsh = new Button();
+			Button btnSlideshow = new Button();
 			Slider slZoom = new Slider();
-			Slider slSlsh = new Slider();
+			Slider slSlideshow = new Slider();
 
 			binding.Converter = conv;
 			binding.Source = lstColecciones.SelectedItem;
@@ -467,43 +467,43 @@ namespace ZenmeVel.windows {
 
 			slZoom.Minimum = 256;
 			slZoom.Maximum = 800;
-			slZoom.SetBinding(Slider.ValueProperty, bindingSlZ);
+			slZoom.SetBinding(Slider.ValueProperty, bindingZoom);
 			slZoom.Height = 20;
 			slZoom.Width = 150;
 
-			btnSldsh.Content = "Slideshow";
-			btnSldsh.Margin = new Thickness(30, 0, 0, 10);
-			btnSldsh.Style = this.FindResource("botonSlideshowLightBox") as Style;
-			btnSldsh.Width = 128;
-			btnSldsh.Height = 30;
-			btnSldsh.Click += BtnSldsh_Click;
+			btnSlideshow.Content = "Slideshow";
+			btnSlideshow.Margin = new Thickness(30, 0, 0, 10);
+			btnSlideshow.Style = this.FindResource("botonSlideshowLightBox") as Style;
+			btnSlideshow.Width = 128;
+			btnSlideshow.Height = 30;
+			btnSlideshow.Click += BtnSlideshow_Click;
 
-			slSlsh.Margin = new Thickness(20, 0, 0, 10);
-			slSlsh.SetBinding(Slider.ValueProperty, bindingSlsh);
-			slSlsh.Minimum = 2;
-			slSlsh.Maximum = 10;
-			slSlsh.Height = 20;
-			slSlsh.Width = 150;
+			slSlideshow.Margin = new Thickness(20, 0, 0, 10);
+			slSlideshow.SetBinding(Slider.ValueProperty, bindingSlideshow);
+			slSlideshow.Minimum = 2;
+			slSlideshow.Maximum = 10;
+			slSlideshow.Height = 20;
+			slSlideshow.Width = 150;
 
-			labelValSldhz.SetBinding(Label.ContentProperty, bindingSlsh);
-			labelValSldhz.Margin = new Thickness(20, 0, 5, 0);
-			labelValSldhz.FontSize = 18;
-			labelValSldhz.Foreground = Brushes.White;
+			labelValSlideshow.SetBinding(Label.ContentProperty, bindingSlideshow);
+			labelValSlideshow.Margin = new Thickness(20, 0, 5, 0);
+			labelValSlideshow.FontSize = 18;
+			labelValSlideshow.Foreground = Brushes.White;
 
-			labelValSsldh.Content = "sec.";
-			labelValSsldh.FontSize = 18;
-			labelValSsldh.Foreground = Brushes.White;
+			labelValSeconds.Content = "sec.";
+			labelValSeconds.FontSize = 18;
+			labelValSeconds.Foreground = Brushes.White;
 
 			juryPanel.Children.Add(labelValZoom);
 			juryPanel.Children.Add(slZoom);
-			juryPanel.Children.Add(btnSldsh);
-			juryPanel.Children.Add(slSlsh);
-			juryPanel.Children.Add(labelValSldhz);
-			juryPanel.Children.Add(labelValSsldh);
+			juryPanel.Children.Add(btnSlideshow);
+			juryPanel.Children.Add(slSlideshow);
+			juryPanel.Children.Add(labelValSlideshow);
+			juryPanel.Children.Add(labelValSeconds);
 
 		}
 
-		private void BtnSldsh_Click (object sender, RoutedEventArgs e) {
+		private void BtnSlideshow_Click (object sender, RoutedEventArgs e) {
 			if (timer != null) {
 				timer.Stop();
 				timer = null;

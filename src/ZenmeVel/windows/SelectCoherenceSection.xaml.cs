@@ -18,7 +18,7 @@ namespace ZenmeVel.windows
     /// </summary>
     public partial class SelectCoherenceSection : Window, INotifyPropertyChanged
     {
-        private long _actual_secion_id;
+        private long _actual_section_id;
         private Sections _my_section;
         private long _actual_contest_id;
         
@@ -40,12 +40,12 @@ namespace ZenmeVel.windows
         {
             get
             {
-                return _actual_secion_id;
+                return _actual_section_id;
             }
 
             set
             {
-                _actual_secion_id = value;
+                _actual_section_id = value;
                 OnPropertyChanged("actual_section_id");
             }
         }

@@ -63,8 +63,8 @@ namespace ZenmeVel.windows
             try
             {
                 this.btnSynchro.IsEnabled = false;
-                string ocSession = controlCenter.login(this.txtUser.Text, this.txtPassword.Password);
-                if (ocSession != "")
+                string session = controlCenter.login(this.txtUser.Text, this.txtPassword.Password);
+                if (session != "")
                 {
                     this.estado = WND_STATE.howToSync;
                     this.manageDisplayInfoDeppendingOnState();
