@@ -157,7 +157,7 @@ namespace ZenmeVel
                     db.Contest c = new db.Contest();
                     db.Config config = new db.Config();
                     //Reset flag
-                    config.save_flagint("FLG_REVIEWED_" + SelectedContest, 0);
+                    config.save_flagint(String.Format(control.Constants.FLAG_IS_REVIEWED, SelectedContest), 0);
                     ContestSections = c.getSectionsOfContest(SelectedContest, false);
                     listaApartadosParaImportar.ItemsSource = ContestSections;
 
@@ -682,7 +682,7 @@ namespace ZenmeVel
                 else 
                 {
                     //check if flag reviewed is set
-                    if (c.get_flagint(("FLG_REVIEWED_" + SelectedContest), 0) == 0)
+                    if (c.get_flagint(String.Format(control.Constants.FLAG_IS_REVIEWED, SelectedContest), 0) == 0)
                     {
                         openSelectedContestReview();
                     }

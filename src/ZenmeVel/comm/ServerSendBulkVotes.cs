@@ -51,9 +51,9 @@ namespace ZenmeVel.comm
                 worksInSection = section.getWorksInSection(section.SectionId, Works_Filter.FILTER_NO_FILTER, Works_Sort.SORT_ID_ASC);
 
                 bulkWorksInSection = new List<Works>();
-                for (int i = 0; i < 100 && (blockToSync * 100 + i) < worksInSection.Count; i++)
+                for (int i = 0; i < ControlCenter.VOTES_SYNC_BLOCK_SIZE && (blockToSync * ControlCenter.VOTES_SYNC_BLOCK_SIZE + i) < worksInSection.Count; i++)
                 {
-                    bulkWorksInSection.Add(worksInSection[blockToSync * 100 + i]);
+                    bulkWorksInSection.Add(worksInSection[blockToSync * ControlCenter.VOTES_SYNC_BLOCK_SIZE + i]);
                 }
 
 

@@ -240,14 +240,13 @@ namespace ZenmeVel.control
         public int countSynchronizationBlocks(long sectionId)
         {
             var section = new ZenmeVel.db.Sections();
-            int SYNC_BLOCK_SIZE = 100;
 
             section.getSection(sectionId);
 
             long votes = section.getCountWorksInSection(sectionId);
 
-            var block_number = (int)(votes / SYNC_BLOCK_SIZE);
-            if ((votes % SYNC_BLOCK_SIZE) > 0) block_number += 1;
+            var block_number = (int)(votes / ControlCenter.VOTES_SYNC_BLOCK_SIZE);
+            if ((votes % ControlCenter.VOTES_SYNC_BLOCK_SIZE) > 0) block_number += 1;
 
             return block_number;
         }

@@ -6,6 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using ZenmeVel.db;
 using ZenmeVel.windows;
+using ZenmeVel.control;
 
 namespace ZenmeVel.presentation
 {
@@ -27,7 +28,7 @@ namespace ZenmeVel.presentation
             //  Cargamos los premios de las obras de la colección.
             foreach(Works wk in col.Obras)
             {
-                prizes_of_collection.AddRange(wk.get_list_of_prizes(1));
+                prizes_of_collection.AddRange(wk.get_list_of_prizes(Constants.PREMIO_TIPO_COLECCION));
             }
 
             if (prizes_of_collection.Count > 0)

@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
+using ZenmeVel.control;
 using ZenmeVel.db;
 
 namespace ZenmeVel.presentation
@@ -20,7 +21,7 @@ namespace ZenmeVel.presentation
 
             string pzName = "-";
 
-            if(prz.PrizeId != -1)
+            if(prz.PrizeId != Constants.PREMIO_NO_PREMIO)
             {
                 pzName = prz.Name;
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Data;
+using ZenmeVel.control;
 
 namespace ZenmeVel.presentation
 {
@@ -12,10 +13,10 @@ namespace ZenmeVel.presentation
             String toReturn = "";
             switch (l)
             {
-                case 1:
+                case ControlCenter.PRIZE_TYPE_TO_COLLECTION:
                     toReturn = "to collection";
                     break;
-                case 2:
+                case ControlCenter.PRIZE_TYPE_TO_WORK:
                     toReturn = "to work";
                     break;
             }

@@ -1,3 +1,4 @@
+using ZenmeVel.control;
 using ZenmeVel.db;
 using System;
 using System.Collections.ObjectModel;
@@ -15,7 +16,7 @@ namespace ZenmeVel.presentation
             
             if (value != null)
             {
-                if (w.PrizeIdReceived != -1)
+                if (w.PrizeIdReceived != Constants.PREMIO_NO_PREMIO)
                 {
                     toReturn.Add(new Prize(w.PrizeIdReceived));
                 }

@@ -1,3 +1,4 @@
+using ZenmeVel.control;
 using ZenmeVel.db;
 using System;
 using System.Windows;
@@ -16,7 +17,7 @@ namespace ZenmeVel.presentation
 
             if (value != null)
             {
-                if (w.get_list_of_prizes(-1).Count > 0)
+                if (w.get_list_of_prizes(Constants.PREMIO_NO_PREMIO).Count > 0)
                 {
                     toReturn= Visibility.Visible;
                 }

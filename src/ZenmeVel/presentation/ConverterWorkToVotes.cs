@@ -1,3 +1,4 @@
+using ZenmeVel.control;
 using ZenmeVel.db;
 using ZenmeVel.windows;
 using System;
@@ -33,14 +34,14 @@ namespace ZenmeVel.presentation
         public object Convert(Object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             Works jp = (Works)value;
-            String toShow = "Not voted";
+            String toShow = Constants.DEFAULT_TEXT_IF_WORK_NOT_VOTED;
 
             if (value != null)
             {
                 toShow = jp.toStringVotes(VoteWindow.juryMembers.Count(), false, false);
                 if (toShow == "")
                 {
-                    toShow = "Not voted";
+                    toShow = Constants.DEFAULT_TEXT_IF_WORK_NOT_VOTED;
                 }
             }
             return toShow;
@@ -70,9 +71,9 @@ namespace ZenmeVel.presentation
                     {
                         if (toShow != "")
                         {
-                            toShow += "-";
+                            toShow += Constants.SEPARADOR_ENTRE_VOTOS;
                         }
-                        toShow += "*";
+                        toShow += Constants.CHAR_TO_HIDE_VOTES;
                     }
                 }
                 else

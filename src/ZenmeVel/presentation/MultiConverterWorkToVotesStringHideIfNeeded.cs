@@ -23,7 +23,7 @@ namespace ZenmeVel.presentation
 
 
             //  The default caption if no work is selected.
-            string caption = "Not voted";
+            string caption = Constants.DEFAULT_TEXT_IF_WORK_NOT_VOTED;
 
             if(work != null)
             {
@@ -32,7 +32,7 @@ namespace ZenmeVel.presentation
 
             if(caption == "")
             {
-                caption = "Not voted";
+                caption = Constants.DEFAULT_TEXT_IF_WORK_NOT_VOTED;
             }
 
             return caption;

@@ -83,7 +83,7 @@ namespace ZenmeVel.windows {
 			}
 		}
 
-		int _duracion_slideshow = 5;
+		int _duracion_slideshow = Constants.DURACION_SLIDESHOW_COLECCIONES_POR_DEFECTO;
 		public int duracion_slideshow {
 			get { return _duracion_slideshow; }
 			set {
@@ -201,7 +201,7 @@ namespace ZenmeVel.windows {
 		private void muestra_coleccion_para_votacion (Collection coleccionSeleccionada) {
 
 			if (coleccionSeleccionada != null) {
-				anchoDeImagenes = (int)((lvColeccion.ActualWidth - 50 - (coleccionSeleccionada.Obras.Count * 5 * 2)) / coleccionSeleccionada.Obras.Count);
+				anchoDeImagenes = (int)((lvColeccion.ActualWidth - Constants.MARGEN_EN_BORDE - (coleccionSeleccionada.Obras.Count * Constants.MARGEN_ENTRE_OBRAS * 2)) / coleccionSeleccionada.Obras.Count);
 				if (anchoDeImagenes < 320) {
 					anchoDeImagenes = 320;
 				}
@@ -364,7 +364,7 @@ namespace ZenmeVel.windows {
 				}
 
 				if (voteBoxes.Last() == sender) {
-					publish_message_for_public(null, calculate_string_from_votes_in_boxes(), 1500);
+					publish_message_for_public(null, calculate_string_from_votes_in_boxes(), Constants.MS_MOSTRAR_VOTOS_AL_PUBLICO);
 				}
 			}
 		}
@@ -463,7 +463,7 @@ namespace ZenmeVel.windows {
 			labelValZoom.Content = "Zoom: ";
 			labelValZoom.Margin = new Thickness(20, 0, 20, 0);
 			labelValZoom.Foreground = Brushes.White;
-			labelValZoom.FontSize = 18;
+			labelValZoom.FontSize = Constants.FONTSIZE_TEXT_BOTTOM_VOTE_COL;
 
 			slZoom.Minimum = 256;
 			slZoom.Maximum = 800;
@@ -487,11 +487,11 @@ namespace ZenmeVel.windows {
 
 			labelValSlideshow.SetBinding(Label.ContentProperty, bindingSlideshow);
 			labelValSlideshow.Margin = new Thickness(20, 0, 5, 0);
-			labelValSlideshow.FontSize = 18;
+			labelValSlideshow.FontSize = Constants.FONTSIZE_TEXT_BOTTOM_VOTE_COL;
 			labelValSlideshow.Foreground = Brushes.White;
 
 			labelValSeconds.Content = "sec.";
-			labelValSeconds.FontSize = 18;
+			labelValSeconds.FontSize = Constants.FONTSIZE_TEXT_BOTTOM_VOTE_COL;
 			labelValSeconds.Foreground = Brushes.White;
 
 			juryPanel.Children.Add(labelValZoom);
@@ -565,7 +565,7 @@ namespace ZenmeVel.windows {
 			string message = "";
 
 			foreach (Control ctrl in voteBoxes) {
-				message += (message.Length > 0) ? "-" : "";
+				message += (message.Length > 0) ? Constants.SEPARADOR_ENTRE_VOTOS : "";
 				if (ctrl is PasswordBox) {
 					message += ((PasswordBox)ctrl).Password;
 				} else if (ctrl is TextBox) {

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
+using ZenmeVel.control;
 using ZenmeVel.db;
 
 namespace ZenmeVel.windows
@@ -92,7 +93,7 @@ namespace ZenmeVel.windows
                 lblNoImagesToShow.Visibility = System.Windows.Visibility.Collapsed;
                 imgImageShown.Visibility = System.Windows.Visibility.Visible;
                 displayImage(this.ImageShown);
-                setImageChanges(3);
+                setImageChanges(ControlCenter.SLIDESHOW_SECONDS);
             }
             else
             {
@@ -162,7 +163,7 @@ namespace ZenmeVel.windows
             }
             else
             {
-                setImageChanges(3);
+                setImageChanges(ControlCenter.SLIDESHOW_SECONDS);
             }
 
         }

@@ -218,7 +218,7 @@ namespace ZenmeVel.windows
                 srsv = sync.synchronizeBulkVotesInSection(this.controlCenter, this.sectionToSync.SectionId, i);
                 if (srsv != null)
                 {
-                    if ((int)srsv.status != 0)
+                    if (srsv.status != ResponseStatus.STATUS_OK)
                     {
                         throw new ExceptionErrorSendingVotes(srsv.errorMessage);
                     }
@@ -236,7 +236,7 @@ namespace ZenmeVel.windows
             rsbs = sync.synchronizeBulkSelectedWorksInSection(this.controlCenter, this.sectionToSync.SectionId);
             if (rsbs != null)
             {
-                if ((int)rsbs.status != 0)
+                if (rsbs.status != ResponseStatus.STATUS_OK)
                 {
                     throw new ExceptionErrorSendingVotes(rsbs.errorMessage);
                 }
