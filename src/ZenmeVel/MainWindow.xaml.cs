@@ -405,7 +405,6 @@ namespace ZenmeVel
             BackgroundWorker worker = sender as BackgroundWorker;
 
             List<Int64> worksToWorkOn = (List<Int64>)e.Argument;
-            db.Contest dbContest = new db.Contest();
             db.Author dau = new db.Author();
             dau.testIfTableExist(true);
 

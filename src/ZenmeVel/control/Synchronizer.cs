@@ -79,7 +79,6 @@ namespace ZenmeVel.control
             if (_sectionId >= 0)
             {
                 List<Works> works = Works.getWorksWithPrizesInSection(_sectionId);
-                long numberOfWorks = works.Count();
 
                 spi.previousSteps = 1; //Borrado
                 spi.previousSteps = works.Count();

@@ -67,7 +67,7 @@ namespace ZenmeVel.db {
             this.coherence_section_id = -1;
         }
         public Collection(long param_coherence_section_id) {
-            this.coherence_section_id = param_coherence_section_id; ;
+            this.coherence_section_id = param_coherence_section_id;
         }
 
         public void AddWork(Works obra) {
@@ -147,10 +147,10 @@ namespace ZenmeVel.db {
             return averageScore;
         }
 
-        public void updateScoresForAllWorks(JuryMember jm, double vote) { ;
+        public void updateScoresForAllWorks(JuryMember jm, double vote) {
             foreach (Works work in this.Obras) {
                 work.insertOrUpdateVote(jm.MemberId, vote);
-                work.updateScore(); ;
+                work.updateScore();
             }
             this.Score = vote;
             OnPropertyChanged("ScoreAverage");

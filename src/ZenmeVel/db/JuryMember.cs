@@ -75,11 +75,7 @@ namespace ZenmeVel.db
                 SQLiteCommand selectionCommand = new SQLiteCommand(selectionQuery, connection);
                 selectionCommand.Parameters.AddWithValue("@Name", Name ?? "");
                 selectionCommand.Parameters.AddWithValue("@Email", Email ?? "");
-                bool temp_found = selectionCommand.ExecuteReader().Read();
-                if (temp_found)
-                {
-                    found = true;
-                }
+                found = selectionCommand.ExecuteReader().Read();
             }
             finally
             {

@@ -1207,7 +1207,7 @@ namespace ZenmeVel.db
                 result = w1.Score == w2.Score ? 0 : w1.Score > w2.Score ? 1 : -1;
             }
             else
-                throw new ArgumentNullException("Arguments to ComparadorPuntuacionesObras cannot be null"); ;
+                throw new ArgumentNullException("Arguments to ComparadorPuntuacionesObras cannot be null");
 
             return result;
         }

@@ -64,7 +64,7 @@ namespace ZenmeVel.db
 
 
         /// <summary>
-        /// Verifica se um vote j√° foi inserido no banco de dados.
+        /// Verifica se um vote já foi inserido no banco de dados.
         /// </summary>
         private Boolean isVoted(Int64 _workId, Int64 _juryMemberId)
         {
@@ -81,8 +81,7 @@ namespace ZenmeVel.db
                 SQLiteCommand command = new SQLiteCommand(myQuery, connection);
                 command.Parameters.AddWithValue("@workId", _workId);
                 command.Parameters.AddWithValue("@juryMemberId", _juryMemberId);
-                object result2 = command.ExecuteScalar();
-                if ((Int64)result2 > 0L)
+                if ((Int64)command.ExecuteScalar() > 0L)
                 {
                     result = true;
                 }
@@ -130,7 +129,7 @@ namespace ZenmeVel.db
         }
 
         /// <summary>
-        /// Atualiza a coluna de pontua√ß√µes da tabela de trabalhos ap√≥s as canct√ºncias recebidas do servor
+        /// Atualiza a coluna de pontuações da tabela de trabalhos após as canctüncias recebidas do servor
         /// </summary>
         public void updateScoreInWorksForSection(Int64 _sectionId)
         {
@@ -150,7 +149,7 @@ namespace ZenmeVel.db
         /// <summary>
         /// retorna o voto de determinado jurado para determinado work
         /// </summary>
-        public Double getVote(Int64 _juryMemberId, Double _workId)
+        public Double getVote(Int64 _juryMemberId, Int64 _workId)
         {
             String myQuery = "select vote from Votes where WorkId= @workId and juryMemberId=@juryMemberId";
             SQLiteConnection connection = null;
@@ -224,7 +223,7 @@ namespace ZenmeVel.db
 
 
         /// <summary>
-        /// retorna uma lista com os votos que ainda n√£o foram sincronizados
+        /// retorna uma lista com os votos que ainda não foram sincronizados
         /// </summary>
         public List<Votes> listVotesNotSynchronized(Int64 _sectionId)
         {
@@ -248,7 +247,7 @@ namespace ZenmeVel.db
                 dr = command.ExecuteReader();
                 while (dr.Read())
                 {
-                    //cr√≠ar um voto e preencher com todos os campos
+                    //críar um voto e preencher com todos os campos
                     vote = new Votes();
                     vote.ContestId = (Int64)dr["contestId"];
                     vote.SectionId = (Int64)dr["sectionId"];

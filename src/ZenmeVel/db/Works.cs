@@ -242,7 +242,6 @@ namespace ZenmeVel.db
         
         public void insert()
         {
-            DataSet ds = new DataSet();
             using (SQLiteConnection connection = new SQLiteConnection(control.ControlCenter.dbConnectionString))
             {
                 connection.Open();
@@ -264,7 +263,7 @@ namespace ZenmeVel.db
                 command.Parameters.AddWithValue("@Campo_adicional_1", Campo_adicional_1);
                 command.Parameters.AddWithValue("@Campo_adicional_2", Campo_adicional_2);
                 command.Parameters.AddWithValue("@Campo_adicional_3", Campo_adicional_3);
-                SQLiteDataReader sqlite_datareader = command.ExecuteReader();
+                command.ExecuteNonQuery();
                 connection.Close();
             }
         }
@@ -562,7 +561,7 @@ namespace ZenmeVel.db
         public bool isVoted(int quantityOfJuryMembers)
         {
             bool returnValue = false;
-            if ((long)countVotesSubmitted() == quantityOfJuryMembers)
+            if (countVotesSubmitted() == quantityOfJuryMembers)
                 returnValue = true;
             return returnValue;
         }

@@ -14,9 +14,7 @@ namespace ZenmeVel.graphStructures
             {
                 foreach (double v in vals)
                 {
-                    var val = (int)v;
-                    PointInGraph point = new PointInGraph("", val, v, _color);
-                    Add(point);
+                    Add(new PointInGraph("", (int)v, v, _color));
                 }
             }
         }

@@ -27,7 +27,7 @@ namespace ZenmeVel.presentation
 
             if(work != null)
             {
-                caption = work.toStringVotes((int)VoteWindow.juryMembers.Count(), false, cc.systemConfiguration.HideVotes);
+                caption = work.toStringVotes(VoteWindow.juryMembers.Count(), false, cc.systemConfiguration.HideVotes);
             }
 
             if(caption == "")

@@ -310,7 +310,6 @@ namespace ZenmeVel.windows {
 
 		private void pb_PasswordChanged (object sender, RoutedEventArgs e) {
 			PasswordBox pb = (PasswordBox)sender;
-			JuryMember jm = (JuryMember)pb.DataContext;
 
 			juryOperations.validateVote(MyControlCenter, pb, voto_minimo, voto_maximo, true);
 		}

@@ -5,11 +5,6 @@ namespace ZenmeVel.windows {
     using System.Windows.Controls;
     using System.Windows.Media;
     using System.ComponentModel;
-
-
-    using System.Windows;
-    using System.Windows.Controls;
-    using System.Windows.Media;
     using ZenmeVel.graphStructures;
     using ZenmeVel.graph;
 
