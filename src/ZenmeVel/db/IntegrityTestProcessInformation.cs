@@ -9,6 +9,6 @@ namespace ZenmeVel.db
     {
         public int totalWorksToTest;
         public BackgroundWorker backgroundWorker;
-        public int testedWord;
+        public int testedWork;
     }
 }

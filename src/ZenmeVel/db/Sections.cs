@@ -550,7 +550,7 @@ namespace ZenmeVel.db
                 if (lw[i].checkIfIsThumbnailDownloaded(lw[i].WorkId, true, true) == false)
                     allImagesAreDownloaded = false;
 
-                itpi.testedWord = i;
+                itpi.testedWork = i;
                 OnWorkIntegrityTested(itpi);
             }
 
@@ -761,7 +761,7 @@ namespace ZenmeVel.db
         }
 
         /// <summary>
-        /// Use this procedure to calculate how many works have received a total score that is between incluminium and maximum
+        /// Use this procedure to calculate how many works have received a total score that is between minimum and maximum
         /// votes possible. To call this procedure originally you could use the parameters:
         /// .. calculate_accumulated_score_distribution_per_work (section_Id, voto_minimo_emitible, voto_maximo_emitible)
         /// </summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.SQLite;
-using System.Data;
 using System.Net;
 using System.IO;
 using System.Windows;
