@@ -1,3 +1,4 @@
+using ZenmeVel.control;
 using ZenmeVel.db;
 using System;
 using System.IO;
@@ -23,7 +24,7 @@ namespace ZenmeVel.presentation
 
                 if (reduce)
                 {
-                    uri = Directory.GetCurrentDirectory() + "\\" + jp.getThumbnailFileName("_1");
+                    uri = Directory.GetCurrentDirectory() + "\\" + jp.getThumbnailFileName(Constants.THUMBNAIL_1_EXTENSION);
                 }
                 else
                 {
