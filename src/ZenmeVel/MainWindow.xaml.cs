@@ -573,7 +573,15 @@ namespace ZenmeVel
             tbReadInfo.Visibility = System.Windows.Visibility.Hidden;
 
 
-            if (this.afterCheckOpenContestPreview == true)
+            if (e.Error != null)
+            {
+                System.Windows.MessageBox.Show("Error checking integrity.\nError: " + e.Error.Message);
+                pbCheckContest.Visibility = System.Windows.Visibility.Hidden;
+                lblCheckContest.Visibility = System.Windows.Visibility.Hidden;
+                this.btnProceedVoting.IsEnabled = true;
+                btnLogin.IsEnabled = true;
+            }
+            else if (this.afterCheckOpenContestPreview == true)
             {
                 pbCheckContest.Visibility = System.Windows.Visibility.Hidden;
                 lblCheckContest.Visibility = System.Windows.Visibility.Hidden;
@@ -613,7 +621,7 @@ namespace ZenmeVel
                 listaSecciones[i].WorkIntegrityTested += tsection_WorkIntegrityTested;
                 listaSecciones[i].checkIfAllImagesAreDownloaded(listaSecciones[i].SectionId, worker);
 
-                worker.ReportProgress(i + 1);
+                worker.ReportProgress(this.acummulatedWorksTested);
 
                 listaSecciones[i].WorkIntegrityTested -= tsection_WorkIntegrityTested;
             }
@@ -827,9 +835,10 @@ namespace ZenmeVel
                 }
                 finally
                 {
-                    worker.ReportProgress(i + 1);
+                    worker.ReportProgress(i + 1, this.downloadSuccess);
                 }
             }
+            e.Cancel = worker.CancellationPending;
         }
 
         void imageDownloaderThread_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -838,14 +847,14 @@ namespace ZenmeVel
             btnDownloadImagesStop.Visibility = System.Windows.Visibility.Hidden;
             btnDownloadImagesStop.IsEnabled = false;
             btnDownloadImagesBack.IsEnabled = true;
-            System.Windows.MessageBox.Show("Download completed");
+            System.Windows.MessageBox.Show(e.Cancelled ? "Download stopped" : "Download completed");
             this.setButtonLabelAfterDownload();
         }
 
         void imageDownloaderThread_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             this.pbImageDownloadProcess.Value = e.ProgressPercentage;
-            if (this.downloadSuccess){
+            if ((bool)e.UserState){
                 this.ImagesDownloaded++;
             }
             else 

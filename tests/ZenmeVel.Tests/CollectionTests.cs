@@ -53,7 +53,12 @@ namespace ZenmeVel.Tests
             Sections stored = new Sections();
             stored.getSection(10);
             Assert.Equal(20, stored.coherence_related_section_id);
-            Assert.Equal(7, stored.getCollections(10)[0].getCoherencePoints());
+            Collection collection = stored.getCollections(10)[0];
+            Assert.Equal(7, collection.getCoherencePoints());
+
+            // Tras cambiar un voto, el recálculo forzado no devuelve el valor guardado
+            GetWork(201).insertOrUpdateVote(1, 10);
+            Assert.Equal(8, collection.getCoherencePoints(true));
         }
     }
 }

@@ -22,6 +22,7 @@ namespace ZenmeVel.Tests
     {
         private ContestServer server = new ContestServer(AppContext.BaseDirectory);
         private readonly ControlCenter cc;
+        private SynchronizerProcessInformation information;
 
         public ContestServerTests()
         {
@@ -68,6 +69,7 @@ namespace ZenmeVel.Tests
             ManualResetEventSlim finished = new ManualResetEventSlim();
             Synchronizer sync = new Synchronizer();
             sync.SynchronizationFinished += (s, e) => { result = e; finished.Set(); };
+            sync.SynchronizationProcessInformationAvailable += (s, e) => information = e;
             sync.synchronizePrizesInSection(cc, sectionId);
             Assert.True(finished.Wait(TimeSpan.FromSeconds(30)));
             return result;
@@ -172,6 +174,7 @@ namespace ZenmeVel.Tests
             new Works { WorkId = 100 }.assignPrize(new Prize(1));
 
             Assert.Null(SynchronizePrizes(10).Error);
+            Assert.Equal(1, information.howManyPrizes);
             JsonNode assigned = Assert.Single(server.State["assignedPrizes"].AsArray());
             Assert.Equal(100, (long)assigned["workId"]);
             Assert.Equal(1, (long)assigned["prizeId"]);

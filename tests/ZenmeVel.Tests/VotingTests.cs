@@ -60,6 +60,7 @@ namespace ZenmeVel.Tests
 
             work.insertOrUpdateVote(2, 9);
             Assert.Equal("6-9", work.toStringVotes(2, true));
+            Assert.Equal(new long[] { 1, 2 }, new Votes().listVotesNotSynchronized(10).Select(v => v.VoteId));
             Assert.Equal(7.5, GetWork(100).Score);
             Assert.True(work.isVoted(2));
 

@@ -211,11 +211,12 @@ namespace ZenmeVel.comm
 						request.ContentType = "multipart/form-data; boundary=" + boundary;
 
 						// Get request stream
-						Stream requestStream = request.GetRequestStream();
-						byte[] fileData = System.IO.File.ReadAllBytes(fullPath);
-						WriteMultipartForm(requestStream, boundary, parameters, paramFileName, fullPath, "application/octet-stream", fileData);
+						using (Stream requestStream = request.GetRequestStream()) {
+							byte[] fileData = System.IO.File.ReadAllBytes(fullPath);
+							WriteMultipartForm(requestStream, boundary, parameters, paramFileName, fullPath, "application/octet-stream", fileData);
 
-						requestStream.Close();
+							requestStream.Close();
+						}
 
 						response = request.GetResponse();
 
@@ -231,6 +232,8 @@ namespace ZenmeVel.comm
 					} catch (Exception ex) {
 						networkStatus = NetworkStatus.ERROR_CONTACTING_SERVER;
 						ZenmeVel.control.CLog.info_log("Error: " + ex.ToString());
+						lastError = ex.Message;
+						errorContactingToServer = true;
 					}
 				} finally {
 					if (stream != null)

@@ -52,6 +52,7 @@ namespace ZenmeVel.control
                         }
                         w = new System.IO.StreamWriter(DIRECTORIO_LOG + "\\" + ARCHIVO_LOG, true);
                         w.WriteLine(ahora.ToShortDateString() + " " + ahora.ToLongTimeString() + " - " + iSeverity.ToString() + " - " + message);
+                        w.Close();
 
                         Console.WriteLine(message);
                     }

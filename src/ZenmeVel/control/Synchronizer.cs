@@ -81,7 +81,7 @@ namespace ZenmeVel.control
                 List<Works> works = Works.getWorksWithPrizesInSection(_sectionId);
 
                 spi.previousSteps = 1; //Borrado
-                spi.previousSteps = works.Count();
+                spi.howManyPrizes = works.Count();
 
                 onProcessInformationAvailable(spi);
             }

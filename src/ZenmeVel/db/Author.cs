@@ -83,9 +83,11 @@ namespace ZenmeVel.db {
                               " state text, " +
                               " country text " +
                               ");";
-            conn = new SQLiteConnection(ControlCenter.dbConnectionString);
-            conn.Open();
-            new SQLiteCommand(query, conn).ExecuteNonQuery();
+            using (conn = new SQLiteConnection(ControlCenter.dbConnectionString))
+            using (SQLiteCommand cmd = new SQLiteCommand(query, conn)) {
+                conn.Open();
+                cmd.ExecuteNonQuery();
+            }
         }
 
         //==========================< Local saved data operations

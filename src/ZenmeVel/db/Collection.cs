@@ -104,17 +104,18 @@ namespace ZenmeVel.db {
         public double getCoherencePoints(bool force_recalculate = false) {
             SQLiteConnection conn = null;
             SQLiteDataReader reader = null;
+            SQLiteCommand cmd = null;
             if (this.coherence_section_id == -1) {
                 //section not defined, no need to calculate
                 return 0.0;
             }
-            if (this.coherence_last_calculated_value == -1) {
+            if (force_recalculate || this.coherence_last_calculated_value == -1) {
                 try {
                     string sql;
                     conn = new SQLiteConnection(ControlCenter.dbConnectionString);
                     conn.Open();
                     sql = string.Format("Select avg(score) as score from Works w, WorksInSections ws where ws.sectionId = {0}  and w.idAutor = {1} and ws.workId = w.workId", this.coherence_section_id, this.IdAutor);
-                    SQLiteCommand cmd = new SQLiteCommand(sql, conn);
+                    cmd = new SQLiteCommand(sql, conn);
                     reader = cmd.ExecuteReader();
                     this.coherence_last_calculated_value = 0.0;
                     if (reader.Read()) {
@@ -125,6 +126,9 @@ namespace ZenmeVel.db {
                 } finally {
                     if (reader != null) {
                         reader.Close();
+                    }
+                    if (cmd != null) {
+                        cmd.Dispose();
                     }
                     if (conn != null) {
                         conn.Close();

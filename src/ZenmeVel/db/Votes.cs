@@ -249,6 +249,7 @@ namespace ZenmeVel.db
                 {
                     //críar um voto e preencher com todos os campos
                     vote = new Votes();
+                    vote.VoteId = (Int64)dr["id"];
                     vote.ContestId = (Int64)dr["contestId"];
                     vote.SectionId = (Int64)dr["sectionId"];
                     vote.WorkId = (Int64)dr["workId"];

@@ -404,8 +404,8 @@ namespace ZenmeVel.db
                     throw;
                 }
             }
-            markAsDownloaded(workId, true);
             createThumbnail();
+            markAsDownloaded(workId, true);
         }
 
         private String includePortInformation(String urlWithoutPort, int port)
@@ -470,6 +470,7 @@ namespace ZenmeVel.db
             catch (Exception e)
             {
                 MessageBox.Show("Error: " + e.Message);
+                throw;
             }
         }
 

@@ -77,6 +77,12 @@ namespace ZenmeVel.windows
             this.DataContext = this;
             ImagesToDisplay = _wklist;
             openOperation();
+            this.Closed += new System.EventHandler(SlideShow_Closed);
+        }
+
+        private void SlideShow_Closed(object sender, System.EventArgs e)
+        {
+            closeOperation();
         }
 
         private void btnClose_Click(object sender, RoutedEventArgs e)
